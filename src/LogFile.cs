@@ -112,7 +112,7 @@ namespace TRIAL.WELLATRA.ClassLibrary
 				{
 					//1ヶ月前のファイルは削除
 					if(exp_date.CompareTo(files[i].Name) >= 0)
-						File.Delete(strPathName + files[i].ToString());
+						File.Delete(strPathName + files[i].Name);
 				}
 				
 				/* ファイルの確認・作成 */
@@ -149,6 +149,7 @@ namespace TRIAL.WELLATRA.ClassLibrary
 			try
 			{
 				// Opening twice replaces fileWriter without closing the earlier writer.
+				LogFileInfo = new FileInfo(strPathName + strFileName);
 				fileWriter = LogFileInfo.AppendText();
 				isOpened   = true;
 			}
