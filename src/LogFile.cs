@@ -85,9 +85,8 @@ namespace TRIAL.WELLATRA.ClassLibrary
 		/// <param name="fileName">ファイル名</param>
 		public LogFile(string filePath, string fileName)
 		{
-			// The cutoff is compared to each file name as a plain string, so any file whose name
-			// sorts at or before "yyyyMMdd.txt" from one month ago is deleted, including files not
-			// named by date.
+			// The cutoff is compared to each file name as a plain string; only files named by date
+			// ("yyyyMMdd.txt") that sort at or before the one from one month ago are deleted.
 			string exp_date = DateTime.Today.AddMonths(-1).ToString("yyyyMMdd") + ".txt";
 
 			/* フィールドの初期化 */
@@ -111,7 +110,7 @@ namespace TRIAL.WELLATRA.ClassLibrary
 				for(int i=0; i< files.Length; i++)
 				{
 					//1ヶ月前のファイルは削除
-					if(exp_date.CompareTo(files[i].Name) >= 0)
+					if(exp_date.CompareTo(files[i].Name) >= 0 && DateTime.TryParseExact(files[i].Name, "yyyyMMdd'.txt'", null, System.Globalization.DateTimeStyles.None, out DateTime _))
 						File.Delete(strPathName + files[i].Name);
 				}
 				
@@ -148,7 +147,8 @@ namespace TRIAL.WELLATRA.ClassLibrary
 		{
 			try
 			{
-				// Opening twice replaces fileWriter without closing the earlier writer.
+				// Opening twice closes the earlier writer before the file is opened again.
+				Close();
 				LogFileInfo = new FileInfo(strPathName + strFileName);
 				fileWriter = LogFileInfo.AppendText();
 				isOpened   = true;

@@ -32,11 +32,11 @@ namespace TRIAL.WELLATRA.ClassLibrary.Tests
 		{
 			string recent = DateTime.Today.AddDays(-10).ToString("yyyyMMdd") + ".txt";
 			Directory.CreateDirectory(folder);
-			foreach(string name in new string[]{"20000101.txt", recent, "zzz.txt"})
+			foreach(string name in new string[]{"20000101.txt", recent, "zzz.txt", "2020-report.xlsx"})
 				File.WriteAllText(Path.Combine(folder, name), "");
 			new LogFile(folder);
 			Assert.False(File.Exists(Path.Combine(folder, "20000101.txt")));
-			foreach(string name in new string[]{recent, "zzz.txt", today})
+			foreach(string name in new string[]{recent, "zzz.txt", "2020-report.xlsx", today})
 				Assert.True(File.Exists(Path.Combine(folder, name)));
 		}
 
