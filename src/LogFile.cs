@@ -13,7 +13,7 @@ namespace TRIAL.WELLATRA.ClassLibrary
 		private string strFileName;					// ファイル名を持つフィールド
 		private bool   isOpened;					// ファイルが開かれているかどうか？
 		private StreamWriter fileWriter;			// テキストファイル 
-		private FileInfo LogFileInfo;				// ログファイルの情報 
+		private FileInfo logFileInfo;				// ログファイルの情報 
 		#endregion フィールド
 
 		#region プロパティ
@@ -116,12 +116,12 @@ namespace TRIAL.WELLATRA.ClassLibrary
 				
 				/* ファイルの確認・作成 */
 				string path = strPathName + strFileName;
-				LogFileInfo = new FileInfo(path);
-				if(!LogFileInfo.Exists)						// ファイルが存在してなかったら新規にファイルを作る
+				logFileInfo = new FileInfo(path);
+				if(!logFileInfo.Exists)						// ファイルが存在してなかったら新規にファイルを作る
 				{
 					// The writer is closed at once; only the empty file is needed, and Open
 					// reopens it for append.
-					fileWriter = LogFileInfo.CreateText();
+					fileWriter = logFileInfo.CreateText();
 					fileWriter.Close();
 				}
 
@@ -149,8 +149,8 @@ namespace TRIAL.WELLATRA.ClassLibrary
 			{
 				// Opening twice closes the earlier writer before the file is opened again.
 				Close();
-				LogFileInfo = new FileInfo(strPathName + strFileName);
-				fileWriter = LogFileInfo.AppendText();
+				logFileInfo = new FileInfo(strPathName + strFileName);
+				fileWriter = logFileInfo.AppendText();
 				isOpened   = true;
 			}
 			catch(Exception e)
